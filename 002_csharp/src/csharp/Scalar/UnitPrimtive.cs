@@ -1,0 +1,115 @@
+namespace ELVATIA.Data.Schema
+{
+    using System.Collections.Generic;
+
+    /// <summary>
+    /// 原始计量，大写，不可再分的计量即为基本计量
+    /// </summary>
+    public class UnitPrimtive:UnitAbstract
+    {
+        UnitBasic unitbasic;
+        string id;
+        DimensionClass dimension;
+        string expression;
+
+        public UnitPrimtive()
+        { }
+        public UnitPrimtive(UnitBasic basic)
+        {
+            unitbasic=basic;
+        }
+        public UnitPrimtive(UnitBasic basic,string id,string dimension)
+        { }
+        public UnitBasic UnitBasic
+        {
+            set { unitbasic = value; }
+            get { return unitbasic;}
+        }
+        /// <summary>
+        /// 唯一标识
+        /// </summary>
+        public string ID
+        {
+            set { id = value; }
+            get { return id; }
+        }
+        /// <summary>
+        /// 维度类
+        /// </summary>
+        public DimensionClass Dimension
+        {
+            set { dimension = value; }
+            get { return dimension; }
+        }
+        List<LocalizationClass> localizations = new List<LocalizationClass>();
+        /// <summary>
+        /// 本段化内容集
+        /// </summary>
+        public List<LocalizationClass> Localizations
+        {
+            get { return localizations; }
+        }
+
+        /// <summary>
+        /// 添加一个本土化实例
+        /// </summary>
+        /// <param name="item">添加的实例</param>
+        public override void Add_Localization(LocalizationClass item)
+        {
+            if (item != null)
+            {
+                localizations.Add(item);
+            }
+        }
+        /// <summary>
+        /// 删除一个本土化实例
+        /// </summary>
+        /// <param name="item">删除的实例</param>
+        /// <returns>True，删除成功；False,删除失败</returns>
+        public override bool Remove_Localization(LocalizationEnum item)
+        {
+            foreach (LocalizationClass temp in localizations)
+            {
+                if (temp.Local == item)
+                    return localizations.Remove(temp);
+            }
+            return false;
+        }
+        /// <summary>
+        /// 删除一个本土化实例
+        /// </summary>
+        /// <param name="item">删除的实例</param>
+        /// <returns>True，删除成功；False,删除失败</returns>
+        public override bool Remove_Localization(LocalizationClass item)
+        {
+            foreach (LocalizationClass temp in localizations)
+            {
+                if (temp == item)
+                    return localizations.Remove(temp);
+            }
+            return false;
+        }
+        /// <summary>
+        /// 返回一个本土化实例
+        /// </summary>
+        /// <param name="item">返回的实例</param>
+        /// <returns></returns>
+        public override LocalizationClass Return_Localization(LocalizationEnum local)
+        {
+            foreach (LocalizationClass temp in localizations)
+            {
+                if (temp.Local == local)
+                    return temp;
+            }
+            return null;
+        }
+        /// <summary>
+        /// 属性值的表达式
+        /// </summary>
+        public string Expression
+        {
+            set { expression = value; }
+            get { return expression; }
+        }
+    }
+}

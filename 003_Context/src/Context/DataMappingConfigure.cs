@@ -1,0 +1,11 @@
+using System.Net.Sockets;
+
+namespace ELVATIA.Model
+{
+	public class DataMappingConfigure
+	{
+		public DataMappingConfigure()
+	    {
+	    }
+	}
+}
