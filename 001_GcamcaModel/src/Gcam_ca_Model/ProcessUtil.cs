@@ -106,8 +106,10 @@ namespace Gcam_ca_Model
             p.StartInfo.RedirectStandardOutput = true;
             p.StartInfo.RedirectStandardError = true;
             p.StartInfo.CreateNoWindow = true;
-            p.StartInfo.Arguments = "/c " + cmd;
             p.Start();
+            p.StandardInput.WriteLine(cmd);
+            p.StandardInput.WriteLine("exit");
+            p.StandardInput.Flush();
 
             p.WaitForExit();
 

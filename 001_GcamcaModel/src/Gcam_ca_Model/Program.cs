@@ -29,9 +29,9 @@ namespace Gcam_ca_Model
             string requestBodyPath = "";
             string sampledataPath = "";
 
-            if (pContext.getRequestDataFlag() == ERequestResponseDataFlag.ERRDF_BODY_ONLY)
+            if (pContext.getRequestDataFlag() == ERequestResponseDataFlag.ERDF_OK)
             {
-                if (pContext.getRequestDataMIME() == ERequestResponseDataMIME.ERRDM_ZIP)
+                if (pContext.getRequestDataMIME() == ERequestResponseDataMIME.ERDM_ZIP_FILE)
                 {
                     requestBodyPath = pContext.getRequestDataBody();
                     sampledataPath = name + @"\GCAM-CA-model\sampledata";
@@ -55,8 +55,8 @@ namespace Gcam_ca_Model
 
             string ResponseDatasamplepoint_file = "samplepoint_file";
             pContext.onFireEvent(SamplepointState, ResponseDatasamplepoint_file);
-            pContext.setResponseDataFlag(ERequestResponseDataFlag.ERRDF_BODY_ONLY);
-            pContext.setResponseDataMIME(ERequestResponseDataMIME.ERRDM_XML);
+            pContext.setResponseDataFlag(ERequestResponseDataFlag.ERDF_OK);
+            pContext.setResponseDataMIME(ERequestResponseDataMIME.ERDM_XML_FILE);
             string responseBodyPath1 = System.IO.Path.GetFullPath(name + @"\GCAM-CA-model\output\samplepoint.csv");
             string outPath1 = pContext.getCurrentDataDirectory() + @"\samplepoint.csv";
             System.IO.File.Copy(responseBodyPath1, outPath1);
@@ -66,8 +66,8 @@ namespace Gcam_ca_Model
 
             string landuse2010statistic = "landuse2010statistic";
             pContext.onFireEvent(SamplepointState, landuse2010statistic);
-            pContext.setResponseDataFlag(ERequestResponseDataFlag.ERRDF_BODY_ONLY);
-            pContext.setResponseDataMIME(ERequestResponseDataMIME.ERRDM_XML);
+            pContext.setResponseDataFlag(ERequestResponseDataFlag.ERDF_OK);
+            pContext.setResponseDataMIME(ERequestResponseDataMIME.ERDM_XML_FILE);
             string responseBodyPath2 = System.IO.Path.GetFullPath(name + @"\GCAM-CA-model\output\landuse2010statistic.csv");
             string outPath2 = pContext.getCurrentDataDirectory() + @"\landuse2010statistic.csv";
             System.IO.File.Copy(responseBodyPath2, outPath2);
@@ -86,8 +86,8 @@ namespace Gcam_ca_Model
 
             string ResponseDataltrain_model = "train_model";
             pContext.onFireEvent(trainANNState, ResponseDataltrain_model);
-            pContext.setResponseDataFlag(ERequestResponseDataFlag.ERRDF_BODY_ONLY);
-            pContext.setResponseDataMIME(ERequestResponseDataMIME.ERRDM_XML);
+            pContext.setResponseDataFlag(ERequestResponseDataFlag.ERDF_OK);
+            pContext.setResponseDataMIME(ERequestResponseDataMIME.ERDM_XML_FILE);
 
             string responseBodyPath = System.IO.Path.GetFullPath(name + @"\GCAM-CA-model\output\train_model.m");
             string outPath = pContext.getCurrentDataDirectory() + @"\train_model.m";
@@ -106,9 +106,9 @@ namespace Gcam_ca_Model
             string ChangeGCAMFile = "";
             string newChangeGCAMFile = "";
 
-            if (pContext.getRequestDataFlag() == ERequestResponseDataFlag.ERRDF_BODY_ONLY)
+            if (pContext.getRequestDataFlag() == ERequestResponseDataFlag.ERDF_OK)
             {
-                if (pContext.getRequestDataMIME() == ERequestResponseDataMIME.ERRDM_XML)
+                if (pContext.getRequestDataMIME() == ERequestResponseDataMIME.ERDM_XML_FILE)
                 {
                     ChangeGCAMFile = pContext.getRequestDataBody();
                     newChangeGCAMFile = name + @"\GCAM-CA-model\sampledata\BAUchangeGCAM.csv";
@@ -122,7 +122,7 @@ namespace Gcam_ca_Model
                     }
 
                 }
-                else if (pContext.getRequestDataMIME() != ERequestResponseDataMIME.ERRDM_ZIP)
+                else if (pContext.getRequestDataMIME() != ERequestResponseDataMIME.ERDM_ZIP_FILE)
                 {
                     Console.WriteLine("Can not support this format.");
                     return;
@@ -140,8 +140,8 @@ namespace Gcam_ca_Model
 
             string outPutTIF = "output_tif";
             pContext.onFireEvent(specialization, outPutTIF);
-            pContext.setResponseDataFlag(ERequestResponseDataFlag.ERRDF_BODY_ONLY);
-            pContext.setResponseDataMIME(ERequestResponseDataMIME.ERRDM_XML);
+            pContext.setResponseDataFlag(ERequestResponseDataFlag.ERDF_OK);
+            pContext.setResponseDataMIME(ERequestResponseDataMIME.ERDM_XML_FILE);
             System.Threading.Thread.Sleep(500);
             ZipUtil.CompressRar(output + @"\tif", output, "tif.zip");
             string responseBodyPath3 = System.IO.Path.GetFullPath((name + @"\GCAM-CA-model\output\tif.zip").ToString());

@@ -107,7 +107,7 @@ namespace Gcam_ca_Model
                         Arguments = arguments,
                         UseShellExecute = false,
                         WindowStyle = ProcessWindowStyle.Hidden,//不显示窗口
-                        WorkingDirectory = rarPath,
+                        WorkingDirectory = rarPath.TrimEnd('\\'),
                         CreateNoWindow = false
                     }
                 };

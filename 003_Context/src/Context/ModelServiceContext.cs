@@ -591,13 +591,15 @@ namespace ELVATIA.Model
 			{
 				Process p = new Process();
 				p.StartInfo.FileName = "cmd.exe";
-				p.StartInfo.Arguments = "/c "+ cmd;
 				p.StartInfo.UseShellExecute = false;
-				p.StartInfo.RedirectStandardInput = false;
+				p.StartInfo.RedirectStandardInput = true;
 				p.StartInfo.RedirectStandardOutput = false;
 				p.StartInfo.RedirectStandardError = false;
 				p.StartInfo.CreateNoWindow = true;
 				p.Start();
+				p.StandardInput.WriteLine(cmd);
+				p.StandardInput.WriteLine("exit");
+				p.StandardInput.Flush();
 				p.WaitForExit();
 				return true;
 			}catch(Exception e)

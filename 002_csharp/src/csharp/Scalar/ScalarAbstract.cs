@@ -7,9 +7,9 @@ namespace ELVATIA.Data.Schema
     /// </summary>
     public abstract class UnitAbstract
     {
-        string id;      //唯一标识
-        UnitType unitType;
-        DimensionClass dimension;
+        protected string id;      //唯一标识
+        protected UnitType unitType;
+        protected DimensionClass dimension;
         /// <summary>
         /// 唯一标识
         /// </summary>
@@ -33,7 +33,7 @@ namespace ELVATIA.Data.Schema
             get { return dimension; }
         }
 
-        List<LocalizationClass> localizations = new List<LocalizationClass>();
+        protected List<LocalizationClass> localizations = new List<LocalizationClass>();
         public List<LocalizationClass> Localizations
         {
             get { return localizations; }

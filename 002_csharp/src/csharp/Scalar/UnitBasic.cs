@@ -7,43 +7,15 @@ namespace ELVATIA.Data.Schema
     /// </summary>
     public class UnitBasic : UnitAbstract
     {
-        /// <summary>
-        ///默认唯一标识
-        /// </summary>
-        string id;
         public UnitBasic()
         {
-
+            unitType = UnitType.basic;
         }
         public UnitBasic(string unit_id, DimensionClass unit_dimension)
         {
+            unitType = UnitType.basic;
             id = unit_id;
             dimension = unit_dimension;
-        }
-        /// <summary>
-        /// 唯一标识
-        /// </summary>
-        public string ID
-        {
-            set { id = value; }
-            get { return id; }
-        }
-        DimensionClass dimension;
-        /// <summary>
-        /// 关联的基本维度
-        /// </summary>
-        public DimensionClass Dimension
-        {
-            set { dimension = value; }
-            get { return dimension; }
-        }
-        List<LocalizationClass> localizations = new List<LocalizationClass>();
-        /// <summary>
-        /// 本段化内容集
-        /// </summary>
-        public List<LocalizationClass> Localizations
-        {
-            get { return localizations; }
         }
         /// <summary>
         /// 添加一个本土化实例

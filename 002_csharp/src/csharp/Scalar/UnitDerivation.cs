@@ -8,13 +8,11 @@ namespace ELVATIA.Data.Schema
      */
     public class UnitDerivation : UnitAbstract
     {
-        string id;      //唯一标识
-        DimensionClass dimension;
-        List<LocalizationClass> localizations;
         string expression;    //表达式
 
         public UnitDerivation()
         {
+            unitType = UnitType.dervation;
             list_units = new List<UnitAbstract>();
             localizations = new List<LocalizationClass>();
         }
@@ -25,6 +23,7 @@ namespace ELVATIA.Data.Schema
        public UnitDerivation(string unit_id)
         {
              id = unit_id;
+             unitType = UnitType.dervation;
              list_units = new List<UnitAbstract>();
              localizations = new List<LocalizationClass>();
         }
@@ -37,32 +36,10 @@ namespace ELVATIA.Data.Schema
         {
              id = unit_id;
              dimension = unit_dimension;
+             unitType = UnitType.dervation;
              list_units = new List<UnitAbstract>();
              localizations = new List<LocalizationClass>();
         }
-        /// <summary>
-        /// 唯一标识
-        /// </summary>
-       public string ID
-       {
-           set { id = value; }
-           get { return id; }
-       }
-        /// <summary>
-        /// 维度类
-        /// </summary>
-       public DimensionClass Dimension
-       {
-           set { dimension = value; }
-           get { return dimension; }
-       }
-        /// <summary>
-        /// 本土化内容集
-        /// </summary>
-       public List<LocalizationClass> Localizations
-       {
-           get { return localizations; }
-       }
         /// <summary>
         /// 添加一个本土化实例
         /// </summary>

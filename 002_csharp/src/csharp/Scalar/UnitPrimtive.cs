@@ -8,48 +8,26 @@ namespace ELVATIA.Data.Schema
     public class UnitPrimtive:UnitAbstract
     {
         UnitBasic unitbasic;
-        string id;
-        DimensionClass dimension;
         string expression;
 
         public UnitPrimtive()
-        { }
+        {
+            unitType = UnitType.primtive;
+        }
         public UnitPrimtive(UnitBasic basic)
         {
+            unitType = UnitType.primtive;
             unitbasic=basic;
         }
         public UnitPrimtive(UnitBasic basic,string id,string dimension)
-        { }
+        {
+            unitType = UnitType.primtive;
+        }
         public UnitBasic UnitBasic
         {
             set { unitbasic = value; }
             get { return unitbasic;}
         }
-        /// <summary>
-        /// 唯一标识
-        /// </summary>
-        public string ID
-        {
-            set { id = value; }
-            get { return id; }
-        }
-        /// <summary>
-        /// 维度类
-        /// </summary>
-        public DimensionClass Dimension
-        {
-            set { dimension = value; }
-            get { return dimension; }
-        }
-        List<LocalizationClass> localizations = new List<LocalizationClass>();
-        /// <summary>
-        /// 本段化内容集
-        /// </summary>
-        public List<LocalizationClass> Localizations
-        {
-            get { return localizations; }
-        }
-
         /// <summary>
         /// 添加一个本土化实例
         /// </summary>

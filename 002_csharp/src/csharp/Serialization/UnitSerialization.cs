@@ -104,6 +104,7 @@ namespace ELVATIA.Data.Schema
                     me = new UnitPrimtive();
                 else if (Type == "Derivation")
                     me = new UnitDerivation();
+                me.ID = id;
 
             }
             //定位到Localizations

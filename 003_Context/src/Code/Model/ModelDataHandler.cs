@@ -1036,6 +1036,7 @@ namespace ELVATIA.Model
             mSaveName = pResultSaveName.Trim();
 
             pResultSaveName = mSavePath + mSaveName;
+            mReturnFileFullName = pResultSaveName;
             if (pType == EKernelType.EKT_INT)
             {
                 UdxDataset dataset = new UdxDataset();
@@ -1063,7 +1064,7 @@ namespace ELVATIA.Model
                 dataset.FormatToXmlFile(pResultSaveName);
                 return true;
             }
-            else if (pType == EKernelType.EKT_VECTOR2D)
+            else if (pType == EKernelType.EKT_VECTOR2)
             {
                 UdxDataset dataset = new UdxDataset();
                 UdxNode node = dataset.addChildNode(name, pType);
@@ -1073,7 +1074,7 @@ namespace ELVATIA.Model
                 dataset.FormatToXmlFile(pResultSaveName);
                 return true;
             }
-            else if (pType == EKernelType.EKT_VECTOR3D)
+            else if (pType == EKernelType.EKT_VECTOR3)
             {
                 UdxDataset dataset = new UdxDataset();
                 UdxNode node = dataset.addChildNode(name, pType);
@@ -1083,7 +1084,7 @@ namespace ELVATIA.Model
                 dataset.FormatToXmlFile(pResultSaveName);
                 return true;
             }
-            else if (pType == EKernelType.EKT_VECTOR4D)
+            else if (pType == EKernelType.EKT_VECTOR4)
             {
                 UdxDataset dataset = new UdxDataset();
                 UdxNode node = dataset.addChildNode(name, pType);
@@ -1111,7 +1112,8 @@ namespace ELVATIA.Model
             mSaveName = pResultSaveName.Trim();
 
             pResultSaveName = mSavePath + mSaveName;
-            if (pType == EKernelType.EKT_INT_ARRAY)
+            mReturnFileFullName = pResultSaveName;
+            if (pType == EKernelType.EKT_INT_LIST)
             {
                 int num = value.Length;
                 UdxDataset dataset = new UdxDataset();
@@ -1125,7 +1127,7 @@ namespace ELVATIA.Model
                 dataset.FormatToXmlFile(pResultSaveName);
                 return true;
             }
-            else if (pType == EKernelType.EKT_REAL_ARRAY)
+            else if (pType == EKernelType.EKT_REAL_LIST)
             {
                 int num = value.Length;
                 UdxDataset dataset = new UdxDataset();
@@ -1139,7 +1141,7 @@ namespace ELVATIA.Model
                 dataset.FormatToXmlFile(pResultSaveName);
                 return true;
             }
-            else if (pType == EKernelType.EKT_STRING_ARRAY)
+            else if (pType == EKernelType.EKT_STRING_LIST)
             {
                 int num = value.Length;
                 UdxDataset dataset = new UdxDataset();
@@ -1153,7 +1155,7 @@ namespace ELVATIA.Model
                 dataset.FormatToXmlFile(pResultSaveName);
                 return true;
             }
-            else if (pType == EKernelType.EKT_VECTOR2D_ARRAY)
+            else if (pType == EKernelType.EKT_VECTOR2_LIST)
             {
                 int num = value.Length;
                 UdxDataset dataset = new UdxDataset();
@@ -1168,7 +1170,7 @@ namespace ELVATIA.Model
                 dataset.FormatToXmlFile(pResultSaveName);
                 return true;
             }
-            else if (pType == EKernelType.EKT_VECTOR3D_ARRAY)
+            else if (pType == EKernelType.EKT_VECTOR3_LIST)
             {
                 int num = value.Length;
                 UdxDataset dataset = new UdxDataset();
@@ -1183,7 +1185,7 @@ namespace ELVATIA.Model
                 dataset.FormatToXmlFile(pResultSaveName);
                 return true;
             }
-            else if (pType == EKernelType.EKT_VECTOR4D_ARRAY)
+            else if (pType == EKernelType.EKT_VECTOR4_LIST)
             {
                 int num = value.Length;
                 UdxDataset dataset = new UdxDataset();
@@ -1216,7 +1218,8 @@ namespace ELVATIA.Model
             mSaveName = pResultSaveName.Trim();
 
             pResultSaveName = mSavePath + mSaveName;
-            if (pType == EKernelType.EKT_INT_ARRAY)
+            mReturnFileFullName = pResultSaveName;
+            if (pType == EKernelType.EKT_INT_LIST)
             {
                 int num = value.Count;
                 UdxDataset dataset = new UdxDataset();
@@ -1230,7 +1233,7 @@ namespace ELVATIA.Model
                 dataset.FormatToXmlFile(pResultSaveName);
                 return true;
             }
-            else if (pType == EKernelType.EKT_REAL_ARRAY)
+            else if (pType == EKernelType.EKT_REAL_LIST)
             {
                 int num = value.Count;
                 UdxDataset dataset = new UdxDataset();
@@ -1244,7 +1247,7 @@ namespace ELVATIA.Model
                 dataset.FormatToXmlFile(pResultSaveName);
                 return true;
             }
-            else if (pType == EKernelType.EKT_STRING_ARRAY)
+            else if (pType == EKernelType.EKT_STRING_LIST)
             {
                 int num = value.Count;
                 UdxDataset dataset = new UdxDataset();
@@ -1258,7 +1261,7 @@ namespace ELVATIA.Model
                 dataset.FormatToXmlFile(pResultSaveName);
                 return true;
             }
-            else if (pType == EKernelType.EKT_VECTOR2D_ARRAY)
+            else if (pType == EKernelType.EKT_VECTOR2_LIST)
             {
                 int num = value.Count;
                 UdxDataset dataset = new UdxDataset();
@@ -1273,7 +1276,7 @@ namespace ELVATIA.Model
                 dataset.FormatToXmlFile(pResultSaveName);
                 return true;
             }
-            else if (pType == EKernelType.EKT_VECTOR3D_ARRAY)
+            else if (pType == EKernelType.EKT_VECTOR3_LIST)
             {
                 int num = value.Count;
                 UdxDataset dataset = new UdxDataset();
@@ -1288,7 +1291,7 @@ namespace ELVATIA.Model
                 dataset.FormatToXmlFile(pResultSaveName);
                 return true;
             }
-            else if (pType == EKernelType.EKT_VECTOR4D_ARRAY)
+            else if (pType == EKernelType.EKT_VECTOR4_LIST)
             {
                 int num = value.Count;
                 UdxDataset dataset = new UdxDataset();
@@ -1340,7 +1343,7 @@ namespace ELVATIA.Model
 
                 return dataset;
             }
-            else if (pType == EKernelType.EKT_VECTOR2D)
+            else if (pType == EKernelType.EKT_VECTOR2)
             {
                 UdxDataset dataset = new UdxDataset();
                 UdxNode node = dataset.addChildNode(name, pType);
@@ -1350,7 +1353,7 @@ namespace ELVATIA.Model
                 return dataset;
             }
 
-            else if (pType == EKernelType.EKT_VECTOR3D)
+            else if (pType == EKernelType.EKT_VECTOR3)
             {
                 UdxDataset dataset = new UdxDataset();
                 UdxNode node = dataset.addChildNode(name, pType);
@@ -1359,7 +1362,7 @@ namespace ELVATIA.Model
 
                 return dataset;
             }
-            else if (pType == EKernelType.EKT_VECTOR4D)
+            else if (pType == EKernelType.EKT_VECTOR4)
             {
                 UdxDataset dataset = new UdxDataset();
                 UdxNode node = dataset.addChildNode(name, pType);
@@ -1381,7 +1384,7 @@ namespace ELVATIA.Model
         /// <returns>UdxDataset</returns>
         public UdxDataset conductMemoryUDXFileMapping(string name, Object[] value, EKernelType pType)
         {
-            if (pType == EKernelType.EKT_INT_ARRAY)
+            if (pType == EKernelType.EKT_INT_LIST)
             {
                 int num = value.Length;
                 UdxDataset dataset = new UdxDataset();
@@ -1394,7 +1397,7 @@ namespace ELVATIA.Model
 
                 return dataset;
             }
-            else if (pType == EKernelType.EKT_REAL_ARRAY)
+            else if (pType == EKernelType.EKT_REAL_LIST)
             {
                 int num = value.Length;
                 UdxDataset dataset = new UdxDataset();
@@ -1407,7 +1410,7 @@ namespace ELVATIA.Model
 
                 return dataset;
             }
-            else if (pType == EKernelType.EKT_STRING_ARRAY)
+            else if (pType == EKernelType.EKT_STRING_LIST)
             {
                 int num = value.Length;
                 UdxDataset dataset = new UdxDataset();
@@ -1420,7 +1423,7 @@ namespace ELVATIA.Model
 
                 return dataset;
             }
-            else if (pType == EKernelType.EKT_VECTOR2D_ARRAY)
+            else if (pType == EKernelType.EKT_VECTOR2_LIST)
             {
                 int num = value.Length;
                 UdxDataset dataset = new UdxDataset();
@@ -1434,7 +1437,7 @@ namespace ELVATIA.Model
 
                 return dataset;
             }
-            else if (pType == EKernelType.EKT_VECTOR3D_ARRAY)
+            else if (pType == EKernelType.EKT_VECTOR3_LIST)
             {
                 int num = value.Length;
                 UdxDataset dataset = new UdxDataset();
@@ -1448,7 +1451,7 @@ namespace ELVATIA.Model
 
                 return dataset;
             }
-            else if (pType == EKernelType.EKT_VECTOR4D_ARRAY)
+            else if (pType == EKernelType.EKT_VECTOR4_LIST)
             {
                 int num = value.Length;
                 UdxDataset dataset = new UdxDataset();
@@ -1475,7 +1478,7 @@ namespace ELVATIA.Model
         /// <returns>UdxDataset</returns>
         public UdxDataset conductMemoryUDXFileMapping(string name, List<Object> value, EKernelType pType)
         {
-            if (pType == EKernelType.EKT_INT_ARRAY)
+            if (pType == EKernelType.EKT_INT_LIST)
             {
                 int num = value.Count;
                 UdxDataset dataset = new UdxDataset();
@@ -1488,7 +1491,7 @@ namespace ELVATIA.Model
 
                 return dataset;
             }
-            else if (pType == EKernelType.EKT_REAL_ARRAY)
+            else if (pType == EKernelType.EKT_REAL_LIST)
             {
                 int num = value.Count;
                 UdxDataset dataset = new UdxDataset();
@@ -1501,7 +1504,7 @@ namespace ELVATIA.Model
 
                 return dataset;
             }
-            else if (pType == EKernelType.EKT_STRING_ARRAY)
+            else if (pType == EKernelType.EKT_STRING_LIST)
             {
                 int num = value.Count;
                 UdxDataset dataset = new UdxDataset();
@@ -1514,7 +1517,7 @@ namespace ELVATIA.Model
 
                 return dataset;
             }
-            else if (pType == EKernelType.EKT_VECTOR2D_ARRAY)
+            else if (pType == EKernelType.EKT_VECTOR2_LIST)
             {
                 int num = value.Count;
                 UdxDataset dataset = new UdxDataset();
@@ -1528,7 +1531,7 @@ namespace ELVATIA.Model
 
                 return dataset;
             }
-            else if (pType == EKernelType.EKT_VECTOR3D_ARRAY)
+            else if (pType == EKernelType.EKT_VECTOR3_LIST)
             {
                 int num = value.Count;
                 UdxDataset dataset = new UdxDataset();
@@ -1542,7 +1545,7 @@ namespace ELVATIA.Model
 
                 return dataset;
             }
-            else if (pType == EKernelType.EKT_VECTOR4D_ARRAY)
+            else if (pType == EKernelType.EKT_VECTOR4_LIST)
             {
                 int num = value.Count;
                 UdxDataset dataset = new UdxDataset();
@@ -1594,7 +1597,7 @@ namespace ELVATIA.Model
 
                 retString = dataset.FormatToXmlStream();
             }
-            else if (pType == EKernelType.EKT_VECTOR2D)
+            else if (pType == EKernelType.EKT_VECTOR2)
             {
                 UdxDataset dataset = new UdxDataset();
                 UdxNode node = dataset.addChildNode(name, pType);
@@ -1603,7 +1606,7 @@ namespace ELVATIA.Model
 
                 retString = dataset.FormatToXmlStream();
             }
-            else if (pType == EKernelType.EKT_VECTOR3D)
+            else if (pType == EKernelType.EKT_VECTOR3)
             {
                 UdxDataset dataset = new UdxDataset();
                 UdxNode node = dataset.addChildNode(name, pType);
@@ -1612,7 +1615,7 @@ namespace ELVATIA.Model
 
                 retString = dataset.FormatToXmlStream();
             }
-            else if (pType == EKernelType.EKT_VECTOR4D)
+            else if (pType == EKernelType.EKT_VECTOR4)
             {
                 UdxDataset dataset = new UdxDataset();
                 UdxNode node = dataset.addChildNode(name, pType);
@@ -1635,7 +1638,7 @@ namespace ELVATIA.Model
         public string conductMemoryUDXStringMapping(string name, Object[] value, EKernelType pType)
         {
             string retString = "";
-            if (pType == EKernelType.EKT_INT_ARRAY)
+            if (pType == EKernelType.EKT_INT_LIST)
             {
                 int num = value.Length;
                 UdxDataset dataset = new UdxDataset();
@@ -1648,7 +1651,7 @@ namespace ELVATIA.Model
 
                 retString = dataset.FormatToXmlStream();
             }
-            else if (pType == EKernelType.EKT_REAL_ARRAY)
+            else if (pType == EKernelType.EKT_REAL_LIST)
             {
                 int num = value.Length;
                 UdxDataset dataset = new UdxDataset();
@@ -1661,7 +1664,7 @@ namespace ELVATIA.Model
 
                 retString = dataset.FormatToXmlStream();
             }
-            else if (pType == EKernelType.EKT_STRING_ARRAY)
+            else if (pType == EKernelType.EKT_STRING_LIST)
             {
                 int num = value.Length;
                 UdxDataset dataset = new UdxDataset();
@@ -1674,7 +1677,7 @@ namespace ELVATIA.Model
 
                 retString = dataset.FormatToXmlStream();
             }
-            else if (pType == EKernelType.EKT_VECTOR2D_ARRAY)
+            else if (pType == EKernelType.EKT_VECTOR2_LIST)
             {
                 int num = value.Length;
                 UdxDataset dataset = new UdxDataset();
@@ -1688,7 +1691,7 @@ namespace ELVATIA.Model
 
                 retString = dataset.FormatToXmlStream();
             }
-            else if (pType == EKernelType.EKT_VECTOR3D_ARRAY)
+            else if (pType == EKernelType.EKT_VECTOR3_LIST)
             {
                 int num = value.Length;
                 UdxDataset dataset = new UdxDataset();
@@ -1702,7 +1705,7 @@ namespace ELVATIA.Model
 
                 retString = dataset.FormatToXmlStream();
             }
-            else if (pType == EKernelType.EKT_VECTOR4D_ARRAY)
+            else if (pType == EKernelType.EKT_VECTOR4_LIST)
             {
                 int num = value.Length;
                 UdxDataset dataset = new UdxDataset();
@@ -1730,7 +1733,7 @@ namespace ELVATIA.Model
         public string conductMemoryUDXStringMapping(string name, List<Object> value, EKernelType pType)
         {
             string retString = "";
-            if (pType == EKernelType.EKT_INT_ARRAY)
+            if (pType == EKernelType.EKT_INT_LIST)
             {
                 int num = value.Count;
                 UdxDataset dataset = new UdxDataset();
@@ -1743,7 +1746,7 @@ namespace ELVATIA.Model
 
                 retString = dataset.FormatToXmlStream();
             }
-            else if (pType == EKernelType.EKT_REAL_ARRAY)
+            else if (pType == EKernelType.EKT_REAL_LIST)
             {
                 int num = value.Count;
                 UdxDataset dataset = new UdxDataset();
@@ -1756,7 +1759,7 @@ namespace ELVATIA.Model
 
                 retString = dataset.FormatToXmlStream();
             }
-            else if (pType == EKernelType.EKT_STRING_ARRAY)
+            else if (pType == EKernelType.EKT_STRING_LIST)
             {
                 int num = value.Count;
                 UdxDataset dataset = new UdxDataset();
@@ -1769,7 +1772,7 @@ namespace ELVATIA.Model
 
                 retString = dataset.FormatToXmlStream();
             }
-            else if (pType == EKernelType.EKT_VECTOR2D_ARRAY)
+            else if (pType == EKernelType.EKT_VECTOR2_LIST)
             {
                 int num = value.Count;
                 UdxDataset dataset = new UdxDataset();
@@ -1783,7 +1786,7 @@ namespace ELVATIA.Model
 
                 retString = dataset.FormatToXmlStream();
             }
-            else if (pType == EKernelType.EKT_VECTOR3D_ARRAY)
+            else if (pType == EKernelType.EKT_VECTOR3_LIST)
             {
                 int num = value.Count;
                 UdxDataset dataset = new UdxDataset();
@@ -1797,7 +1800,7 @@ namespace ELVATIA.Model
 
                 retString = dataset.FormatToXmlStream();
             }
-            else if (pType == EKernelType.EKT_VECTOR4D_ARRAY)
+            else if (pType == EKernelType.EKT_VECTOR4_LIST)
             {
                 int num = value.Count;
                 UdxDataset dataset = new UdxDataset();
@@ -1871,7 +1874,7 @@ namespace ELVATIA.Model
         /// <returns>Deploy模式返回Int值0,Load模式返回Int值1</returns>
         public int getResponseStyle()
         {
-            string fn = Process.GetCurrentProcess().MainModule.FileName;
+            string fn = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data_style.txt");
 
             string fPath = Directory.GetParent(fn).FullName;
             string configFile = fPath + "\\data_style.txt";
@@ -2062,6 +2065,7 @@ namespace ELVATIA.Model
                 mSavePath = mModelServiceContext.getCurrentDataDirectory();
                 mSaveName = "udx_xml_" + pEventId1 + ".xml";
                 string savePath = mSavePath + mSaveName;
+                mReturnFileFullName = savePath;
                 try
                 {
                     dataset.FormatToXmlFile(savePath);

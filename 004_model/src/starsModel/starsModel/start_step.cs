@@ -43,14 +43,14 @@ namespace StarsModel
             pContext.onFireEvent(modelStateName, requestName4);
             pContext.onRequestData(modelStateName, requestName4);
             
-            if (pContext.getRequestDataFlag() == ERequestResponseDataFlag.ERRDFLAG_OK)
+            if (pContext.getRequestDataFlag() == ERequestResponseDataFlag.ERDF_OK)
             {
-                if (pContext.getRequestDataMIME() == ERequestResponseDataMIME.ERRDMIME_FILEPATH)
+                if (pContext.getRequestDataMIME() == ERequestResponseDataMIME.ERDM_RAW_FILE)
                 {
                     request_dbf= pContext.getRequestDataBody();
                     File.Copy(request_dbf, ProjectPath + "JS.dbf", true);
                 }
-                else if (pContext.getRequestDataMIME() == ERequestResponseDataMIME.ERRDMIME_INLINETEXT)
+                else if (pContext.getRequestDataMIME() == ERequestResponseDataMIME.ERDM_RAW_STREAM)
                 {
                     request_dbf = pContext.getRequestDataBody();
                     File.Copy(request_dbf, ProjectPath + "JS.dbf", true);
@@ -72,15 +72,15 @@ namespace StarsModel
             pContext.onFireEvent(modelStateName, requestName);
             pContext.onRequestData(modelStateName, requestName);
             
-            if (pContext.getRequestDataFlag() == ERequestResponseDataFlag.ERRDFLAG_OK)
+            if (pContext.getRequestDataFlag() == ERequestResponseDataFlag.ERDF_OK)
             {
-                if (pContext.getRequestDataMIME() == ERequestResponseDataMIME.ERRDMIME_FILEPATH)
+                if (pContext.getRequestDataMIME() == ERequestResponseDataMIME.ERDM_RAW_FILE)
                 {
                     request_csv = pContext.getRequestDataBody();
                     File.Copy(request_csv, ProjectPath + "gdp.csv", true);
 
                 }
-                else if (pContext.getRequestDataMIME() == ERequestResponseDataMIME.ERRDMIME_INLINETEXT)
+                else if (pContext.getRequestDataMIME() == ERequestResponseDataMIME.ERDM_RAW_STREAM)
                 {
                     request_csv = pContext.getRequestDataBody();
                     File.Copy(request_csv, ProjectPath + "gdp.csv", true);       
@@ -103,15 +103,15 @@ namespace StarsModel
             pContext.onFireEvent(modelStateName, requestName5);
             pContext.onRequestData(modelStateName, requestName5);
            
-            if (pContext.getRequestDataFlag() == ERequestResponseDataFlag.ERRDFLAG_OK)
+            if (pContext.getRequestDataFlag() == ERequestResponseDataFlag.ERDF_OK)
             {
-                if (pContext.getRequestDataMIME() == ERequestResponseDataMIME.ERRDMIME_FILEPATH)
+                if (pContext.getRequestDataMIME() == ERequestResponseDataMIME.ERDM_RAW_FILE)
                 {
                     request_shx = pContext.getRequestDataBody();
                     File.Copy(request_shx, ProjectPath + "JS.shx", true);
 
                 }
-                else if (pContext.getRequestDataMIME() == ERequestResponseDataMIME.ERRDMIME_INLINETEXT)
+                else if (pContext.getRequestDataMIME() == ERequestResponseDataMIME.ERDM_RAW_STREAM)
                 {
                     request_shx = pContext.getRequestDataBody();
                     File.Copy(request_shx, ProjectPath + "JS.shx", true);
@@ -134,14 +134,14 @@ namespace StarsModel
             pContext.onFireEvent(modelStateName, requestName1);
             pContext.onRequestData(modelStateName, requestName1);
             
-            if (pContext.getRequestDataFlag() == ERequestResponseDataFlag.ERRDFLAG_OK)
+            if (pContext.getRequestDataFlag() == ERequestResponseDataFlag.ERDF_OK)
             {
-                if (pContext.getRequestDataMIME() == ERequestResponseDataMIME.ERRDMIME_FILEPATH)
+                if (pContext.getRequestDataMIME() == ERequestResponseDataMIME.ERDM_RAW_FILE)
                 {
                     request_shp = pContext.getRequestDataBody();
                     File.Copy(request_shp, ProjectPath+"JS.shp", true);
                 }
-                else if (pContext.getRequestDataMIME() == ERequestResponseDataMIME.ERRDMIME_INLINETEXT)
+                else if (pContext.getRequestDataMIME() == ERequestResponseDataMIME.ERDM_RAW_STREAM)
                 {
                     request_shp = pContext.getRequestDataBody();
                     File.Copy(request_shp, ProjectPath + "JS.shp", true);
@@ -162,15 +162,15 @@ namespace StarsModel
             string requestName3 = "stars_xml";
             pContext.onFireEvent(modelStateName, requestName3);
             pContext.onRequestData(modelStateName, requestName3);
-            if (pContext.getRequestDataFlag() == ERequestResponseDataFlag.ERRDFLAG_OK)
+            if (pContext.getRequestDataFlag() == ERequestResponseDataFlag.ERDF_OK)
             {
-                if (pContext.getRequestDataMIME() == ERequestResponseDataMIME.ERRDMIME_FILEPATH)
+                if (pContext.getRequestDataMIME() == ERequestResponseDataMIME.ERDM_RAW_FILE)
                 {
                     request_xml = pContext.getRequestDataBody();
                     File.Copy(request_xml, ProjectPath + "JS.shp.xml", true);
 
                 }
-                else if (pContext.getRequestDataMIME() == ERequestResponseDataMIME.ERRDMIME_INLINETEXT)
+                else if (pContext.getRequestDataMIME() == ERequestResponseDataMIME.ERDM_RAW_STREAM)
                 {
                     request_xml = pContext.getRequestDataBody();
 
@@ -207,8 +207,8 @@ namespace StarsModel
             //复制文件及输出路径
             File.Copy(source_Path, response, true);
             //设置输出
-            pContext.setResponseDataFlag(ERequestResponseDataFlag.ERRDFLAG_OK);
-            pContext.setResponseDataMIME(ERequestResponseDataMIME.ERRDMIME_FILEPATH);
+            pContext.setResponseDataFlag(ERequestResponseDataFlag.ERDF_OK);
+            pContext.setResponseDataMIME(ERequestResponseDataMIME.ERDM_RAW_FILE);
             pContext.setResponseDataBody(response);
             pContext.onResponseData(modelStateName, responseName);
 
@@ -224,8 +224,8 @@ namespace StarsModel
            
             File.Copy(source_Path1, response1, true);
             //设置输出
-            pContext.setResponseDataFlag(ERequestResponseDataFlag.ERRDFLAG_OK);
-            pContext.setResponseDataMIME(ERequestResponseDataMIME.ERRDMIME_FILEPATH);
+            pContext.setResponseDataFlag(ERequestResponseDataFlag.ERDF_OK);
+            pContext.setResponseDataMIME(ERequestResponseDataMIME.ERDM_RAW_FILE);
             pContext.setResponseDataBody(response1);
             pContext.onResponseData(modelStateName, responseName1);
             
@@ -239,8 +239,8 @@ namespace StarsModel
             //复制文件及输出路径
             File.Copy(source_Path2, response2, true);
             //设置输出
-            pContext.setResponseDataFlag(ERequestResponseDataFlag.ERRDFLAG_OK);
-            pContext.setResponseDataMIME(ERequestResponseDataMIME.ERRDMIME_FILEPATH);
+            pContext.setResponseDataFlag(ERequestResponseDataFlag.ERDF_OK);
+            pContext.setResponseDataMIME(ERequestResponseDataMIME.ERDM_RAW_FILE);
             pContext.setResponseDataBody(response2);
             pContext.onResponseData(modelStateName, responseName2);
             #endregion
