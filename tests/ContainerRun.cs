@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading.Tasks;
 using Stubs;
+using Xunit;
 
 namespace BackEnd.Tests
 {
@@ -37,6 +39,14 @@ namespace BackEnd.Tests
         {
             string file = typeof(ContainerRun).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().First(a => a.Key == program).Value;
             Container.Run(file);
+        }
+
+        /// <summary>the call's result, failing when it doesn't return in 30 s</summary>
+        public static T Within<T>(Func<T> call)
+        {
+            Task<T> task = Task.Run(call);
+            Assert.True(task.Wait(TimeSpan.FromSeconds(30)), "the call did not return");
+            return task.Result;
         }
 
         /// <summary>each response printed: state, event, flag, MIME, body</summary>

@@ -3,7 +3,11 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using ELVATIA.Data;
 using ELVATIA.Model;
 using Xunit;
@@ -87,13 +91,20 @@ namespace BackEnd.Tests
             string rain = mHandler.doRequestEvent_MappingData("state", "rain", Mapping);
             Assert.Equal("rain.txt", Path.GetFileName(rain.Replace('\\', '/')));
             Assert.Equal("content of rain.txt", File.ReadAllText(rain));
+            mContext.onRequestData("state", "rain");
+            mHandler.connectDataMappingMethod(Mapping);
+            Assert.True(mHandler.conductUDXMapping("rain.txt"));
+            Assert.Equal(rain, mHandler.getRealResultSaveName());
 
             mContext.onFireEvent("state", "roads");
-            mContext.onRequestData("state", "roads");
-            mHandler.connectDataMappingMethod(Mapping);
-            Assert.True(mHandler.conductUDXMapping("network.shp"));
-            foreach (string suffix in new[] { ".shp", ".shx", ".dbf" })
-                Assert.Equal("content of roads" + suffix, File.ReadAllText(mContext.getCurrentDataDirectory() + "network" + suffix));
+            for (int run = 0; run < 2; run++)
+            {
+                mContext.onRequestData("state", "roads");
+                mHandler.connectDataMappingMethod(Mapping);
+                Assert.True(mHandler.conductUDXMapping("network.shp"));
+                foreach (string suffix in new[] { ".shp", ".shx", ".dbf" })
+                    Assert.Equal("content of roads" + suffix, File.ReadAllText(mContext.getCurrentDataDirectory() + "network" + suffix));
+            }
 
             Assert.Equal(mRun.Input("dem.tif"), mHandler.doRequestEvent_MappingData("state", "dem", Mapping));
 
@@ -110,6 +121,10 @@ namespace BackEnd.Tests
             File.WriteAllText(result, "a b\nc");
             try
             {
+                mContext.setResponseDataFlag(ERequestResponseDataFlag.ERDF_NOTREADY);
+                mContext.onResponseData("state", "later");
+                Assert.Equal(new[] { "later", "NOTREADY" }, LastResponse().Skip(1).Take(2));
+
                 mHandler.doResponseData_MappingData("state", "zipped", result, Mapping);
                 Assert.Equal(new[] { "zipped", "OK", "ZIP|FILE" }, LastResponse().Skip(1).Take(3));
                 using (ZipArchive zip = ZipFile.OpenRead(LastResponse()[4]))
@@ -126,6 +141,12 @@ namespace BackEnd.Tests
                 Assert.Equal(new[] { "path", "OK", "RAW|FILE", result }, LastResponse().Skip(1));
                 mHandler.doResponseData_MappingData("state", "missing", mRun.Input("missing.txt"), Mapping);
                 Assert.Equal(new[] { "missing", "ERROR" }, LastResponse().Skip(1).Take(2));
+
+                File.Delete(DataStyleFile);
+                File.WriteAllText(mRun.Input("result.csv"), "a,b");
+                mHandler.doResponseData_MappingData("state", "raw", result, "");
+                Assert.Equal(new[] { "raw", "OK", "RAW|FILE" }, LastResponse().Skip(1).Take(3));
+                Assert.Equal(new[] { mRun.Input("result.csv"), result }, LastResponse()[4].Split(';').OrderBy(f => f, StringComparer.Ordinal));
             }
             finally
             {
@@ -140,10 +161,12 @@ namespace BackEnd.Tests
             (count.addChildNode("count", EKernelType.EKT_INT).getKernel() as UdxKernelIntValue).setTypedValue(12);
             count.FormatToXmlFile(mRun.Input("count.xml"));
             mInputs["count"] = "XML|FILE:" + mRun.Input("count.xml");
+            // a stream longer than one read, whose text holds brackets and braces
             UdxDataset rates = new UdxDataset();
             UdxKernelRealArray values = rates.addChildNode("rates", EKernelType.EKT_REAL_LIST).getKernel() as UdxKernelRealArray;
-            values.addTypedValue(0.5);
-            values.addTypedValue(1.25);
+            List<double> expected = Enumerable.Range(0, 1000).Select(i => i * 0.25).ToList();
+            expected.ForEach(v => values.addTypedValue(v));
+            (rates.addChildNode("note", EKernelType.EKT_STRING).getKernel() as UdxKernelStringValue).setTypedValue("[daily] {mm}");
             File.WriteAllText(mRun.Input("rates.xml"), rates.FormatToXmlStream());
             mInputs["rates"] = "XML|STREAM:" + mRun.Input("rates.xml");
             Connect();
@@ -154,13 +177,35 @@ namespace BackEnd.Tests
             Assert.True(mHandler.tryGetUdxIntValue(ref value));
             Assert.Equal(12, value);
 
-            Assert.NotNull(mHandler.doRequestEvent_GetUDX("state", "rates"));
+            UdxDataset stream = ContainerRun.Within(() => mHandler.doRequestEvent_GetUDX("state", "rates"));
+            Assert.Equal("[daily] {mm}", (stream.getChildNode(1).getKernel() as UdxKernelStringValue).getTypedValue());
             List<double> list = new List<double>();
             Assert.True(mHandler.tryGetUdxRealListValue(ref list));
-            Assert.Equal(new[] { 0.5, 1.25 }, list);
+            Assert.Equal(expected, list);
 
             mContext.onRequestData("state", "nothing");
             Assert.False(mHandler.tryGetUdxIntValue(ref value));
+        }
+
+        [Fact]
+        public void ACallReturnsWhenTheContainerClosesTheConnection()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            Task.Run(() =>
+            {
+                using (TcpClient client = listener.AcceptTcpClient())
+                {
+                    NetworkStream stream = client.GetStream();
+                    while (stream.ReadByte() > 0) { }
+                    byte[] reply = Encoding.Default.GetBytes("{Initialized}[lib][instance]");
+                    stream.Write(reply, 0, reply.Length);
+                }
+                listener.Stop();
+            });
+            mContext.onInitialize("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port.ToString(), Guid.NewGuid().ToString());
+
+            Assert.Equal(0, ContainerRun.Within(() => mContext.onEnterState("state")));
         }
 
         [Fact]

@@ -13,7 +13,7 @@ namespace BackEnd.Tests
             UdxDatasetSchema schema = new UdxDatasetSchema(null, "dataset");
             UdxNodeSchema station = schema.addChildNode("station", ESchemaNodeType.EDTKT_NODE, "a station");
             UdxNodeSchema readings = station.addChildNode("readings", ESchemaNodeType.EDTKT_LIST, "its readings");
-            readings.addChildNode("reading", new UdxNodeDescription(ESchemaNodeType.EDTKT_REAL, "one reading"));
+            readings.addChildNode("reading", new UdxNodeDescription(ESchemaNodeType.EDTKT_REAL, "one reading")).getDescription().modifyUnitTag("unit:mm");
             UdxNodeSchema name = schema.addChildNode("name", ESchemaNodeType.EDTKT_STRING, "the station's name");
             station.getDescription().modifyConceptTag("concept:station");
             station.getDescription().modifySpatialReferenceTag("EPSG:4326");
@@ -36,8 +36,8 @@ namespace BackEnd.Tests
             Assert.Equal(new object[] { "readings", ESchemaNodeType.EDTKT_LIST, "its readings", 1 },
                 new object[] { readings.getName(), readings.getDescription().getKernelType(), readings.getDescription().getNodeDescription(), readings.getChildNodeCount() });
             UdxNodeSchema reading = readings.getChildNode(0);
-            Assert.Equal(new object[] { "reading", ESchemaNodeType.EDTKT_REAL, "one reading" },
-                new object[] { reading.getName(), reading.getDescription().getKernelType(), reading.getDescription().getNodeDescription() });
+            Assert.Equal(new object[] { "reading", ESchemaNodeType.EDTKT_REAL, "one reading", "unit:mm" },
+                new object[] { reading.getName(), reading.getDescription().getKernelType(), reading.getDescription().getNodeDescription(), reading.getDescription().getUnitTag() });
             UdxNodeSchema name = schema.getChildNode(1);
             Assert.Equal(new object[] { "name", ESchemaNodeType.EDTKT_STRING, "the station's name", "unit:none", "template:name", "" },
                 new object[] { name.getName(), name.getDescription().getKernelType(), name.getDescription().getNodeDescription(),

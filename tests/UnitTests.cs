@@ -8,7 +8,7 @@ namespace BackEnd.Tests
         public static TheoryData<UnitAbstract> UnitsOfEachKind()
         {
             DimensionClass length = new DimensionClass(DimensionEnum.basic) { ID = "L" };
-            UnitPrimtive primitive = new UnitPrimtive(new UnitBasic("m", length)) { ID = "km", Dimension = length, Expression = "1000*m" };
+            UnitPrimtive primitive = new UnitPrimtive(new UnitBasic("m", length), "km", "L") { Expression = "1000*m" };
             UnitDerivation derivation = new UnitDerivation("m/s", new DimensionClass(DimensionEnum.compound) { ID = "L/T" }) { Expression = "m/s" };
             return new TheoryData<UnitAbstract> { new UnitBasic("m", length), primitive, derivation };
         }
@@ -29,6 +29,7 @@ namespace BackEnd.Tests
             LocalizationClass english = back.Return_Localization(LocalizationEnum.EN_US);
             Assert.Equal(new[] { "name", "sym", "desc" }, new[] { english.Name, english.Symbol, english.Description });
             Assert.Equal("名", back.Return_Localization(LocalizationEnum.ZH_CN).Name);
+            Assert.Equal(UnitSerialization.Serialization(unit), UnitSerialization.Serialization(back));
         }
 
         [Fact]

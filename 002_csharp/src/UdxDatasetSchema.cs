@@ -482,14 +482,20 @@ namespace ELVATIA.Data.Schema
 			}
 		}
 
-		private UdxNodeSchema getNodeWithId(String pNodeId)
+		private UdxNodeSchema getNodeWithId(String pNodeId, UdxNodeSchema pParent = null)
 		{
-			int count = getChildNodeCount();
+			if (pParent == null) pParent = this;
+			int count = pParent.getChildNodeCount();
 			for (int i = 0; i < count; i++)
 			{
-				UdxNodeSchema pNode = getChildNode(i);
+				UdxNodeSchema pNode = pParent.getChildNode(i);
 				String name = pNode.getName();
 				if (name == pNodeId)
+				{
+					return pNode;
+				}
+				pNode = getNodeWithId(pNodeId, pNode);
+				if (pNode != null)
 				{
 					return pNode;
 				}

@@ -17,7 +17,8 @@ namespace Stubs
 {
     public class ModelServiceContainer
     {
-        public readonly string WorkDirectory = Path.Combine(Path.GetTempPath(), "msc-" + Guid.NewGuid().ToString("N"));
+        // a folder whose path holds a space, as a container installed on Windows may have
+        public readonly string WorkDirectory = Path.Combine(Path.GetTempPath(), "model service", Guid.NewGuid().ToString("N"));
         public readonly string InstanceDirectory;
         public readonly string MappingLibraryDirectory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "MappingLibrary");
         public readonly string MappingMethodDirectory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "MappingMethod");

@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Text;
+using System.Threading.Tasks;
 
 namespace Gcam_ca_Model
 {
@@ -17,8 +19,10 @@ namespace Gcam_ca_Model
             string[] results = new string[2];
 
             Process process = CreateCmdProcess(ProcessPath, args);
+            process.StandardInput.Close();
+            Task<string> error = process.StandardError.ReadToEndAsync();
             results[0] = process.StandardOutput.ReadToEnd();
-            results[1] = process.StandardError.ReadToEnd();
+            results[1] = error.Result;
 
             process.Close();
 
@@ -76,13 +80,13 @@ namespace Gcam_ca_Model
                 p.StandardInput.WriteLine(cmd);
                 p.StandardInput.AutoFlush = true;
                 p.StandardInput.WriteLine("exit");
-                // 获取cmd窗口的输出信息  
-
+                // 获取cmd窗口的输出信息, 错误信息同时读取, 以免其管道写满
+                Task<string> errorRead = p.StandardError.ReadToEndAsync();
                 string output = p.StandardOutput.ReadToEnd();
                 Console.WriteLine(output);
 
                 //获取错误信息
-                string error = p.StandardError.ReadToEnd();
+                string error = errorRead.Result;
                 Console.WriteLine(error);
 
                 p.WaitForExit();//等待程序执行完退出进程  
@@ -111,6 +115,11 @@ namespace Gcam_ca_Model
             p.StandardInput.WriteLine("exit");
             p.StandardInput.Flush();
 
+            Task<string> error = p.StandardError.ReadToEndAsync();
+            p.StandardOutput.ReadToEnd();
+
+            error.Wait();
+
             p.WaitForExit();
 
             p.Close();
@@ -130,7 +139,7 @@ namespace Gcam_ca_Model
             p.Start();
             if (!(cwd == null || (cwd == "")))
             {
-                p.StandardInput.WriteLine("cd /d " + cwd);
+                p.StandardInput.WriteLine("cd /d \"" + cwd + "\"");
                 p.StandardInput.AutoFlush = true;
             }
 
@@ -166,8 +175,16 @@ namespace Gcam_ca_Model
 
             while (!p.HasExited)
             {
-                p.StandardInput.WriteLine();
+                try
+                {
+                    p.StandardInput.WriteLine();
+                }
+                catch (IOException)
+                {
+                    // 进程已在检查与写入之间退出
+                }
                 p.StandardInput.AutoFlush = true;
+                p.WaitForExit(100);
             }
 
             p.WaitForExit();
@@ -189,19 +206,21 @@ namespace Gcam_ca_Model
             p.Start();
             if (!(cwd == null || (cwd == "")))
             {
-                p.StandardInput.WriteLine("cd /d " + cwd);
+                p.StandardInput.WriteLine("cd /d \"" + cwd + "\"");
                 p.StandardInput.AutoFlush = true;
             }
             if (flag == 0)
             {
-                p.StandardInput.WriteLine("java -jar " + cmd + " -w -u " + fileIn + " -f " + fileOut);
+                p.StandardInput.WriteLine("java -jar \"" + cmd + "\" -w -u \"" + fileIn + "\" -f \"" + fileOut + "\"");
             }
             else if (flag == 1)
             {
-                p.StandardInput.WriteLine("java -jar " + cmd + " -r -f " + fileIn + " -u " + fileOut);
+                p.StandardInput.WriteLine("java -jar \"" + cmd + "\" -r -f \"" + fileIn + "\" -u \"" + fileOut + "\"");
             }
             else
             {
+                p.StandardInput.WriteLine("exit");
+                p.Close();
                 return;
             }
 
@@ -209,9 +228,10 @@ namespace Gcam_ca_Model
 
             p.StandardInput.WriteLine("exit");
 
+            Task<string> error = p.StandardError.ReadToEndAsync();
             p.StandardOutput.ReadToEnd();
 
-            p.StandardError.ReadToEnd();
+            error.Wait();
 
             p.WaitForExit();
 

@@ -50,8 +50,9 @@ namespace Gcam_ca_Model
             }
 
             string pythonScript = name + @"\GCAM-CA-model\gcam-ca\samplepoint.py";
-            string pythonRun1 = pythonPath + " " + pythonScript + " " + sampledata + " " + output;
-            ProcessUtil.executeCmd(pythonRun1.Replace("\"", ""));
+            //路径加引号, 以容空格; 以'\'结尾的路径在引号前再加一个'\', 否则该引号会被读作路径的一部分
+            string pythonRun1 = "\"" + pythonPath + "\" \"" + pythonScript + "\" \"" + sampledata + "\\\" \"" + output + "\\\"";
+            ProcessUtil.executeCmd(pythonRun1);
 
             string ResponseDatasamplepoint_file = "samplepoint_file";
             pContext.onFireEvent(SamplepointState, ResponseDatasamplepoint_file);
@@ -81,8 +82,8 @@ namespace Gcam_ca_Model
             string trainANNState = "trainANN";
             pContext.onEnterState(trainANNState);
             string pythonScript2 = name + @"\GCAM-CA-model\gcam-ca\trainANN.py";
-            string pythonRun = pythonPath + " " + pythonScript2 + " " + sampledata + " " + output;
-            ProcessUtil.executeCmd(pythonRun.Replace("\"", ""));
+            string pythonRun = "\"" + pythonPath + "\" \"" + pythonScript2 + "\" \"" + sampledata + "\\\" \"" + output + "\\\"";
+            ProcessUtil.executeCmd(pythonRun);
 
             string ResponseDataltrain_model = "train_model";
             pContext.onFireEvent(trainANNState, ResponseDataltrain_model);
@@ -135,8 +136,8 @@ namespace Gcam_ca_Model
             }
 
             string pythonScript3 = name + @"\GCAM-CA-model\gcam-ca\specialization.py";
-            string pythonRun3 = pythonPath + " " + pythonScript3 + " " + sampledata + " " + output;
-            ProcessUtil.executeCmd(pythonRun3.Replace("\"", ""));
+            string pythonRun3 = "\"" + pythonPath + "\" \"" + pythonScript3 + "\" \"" + sampledata + "\\\" \"" + output + "\\\"";
+            ProcessUtil.executeCmd(pythonRun3);
 
             string outPutTIF = "output_tif";
             pContext.onFireEvent(specialization, outPutTIF);

@@ -24,7 +24,7 @@ namespace Gcam_ca_Model
             string[] morefiles = Directory.GetFiles(parentPath, fileName + ".*");
 
             string configPath = @parentPath + @"\configure.udxcfg";
-            string str = WinRARPath + @" a -ep1 -m3 -r -afzip -ibck " + ZipFilePath + " " + MainFilePath;
+            string str = "\"" + WinRARPath + "\"" + @" a -ep1 -m3 -r -afzip -ibck " + "\"" + ZipFilePath + "\"" + " " + "\"" + MainFilePath + "\"";
             ProcessUtil.Cmd_RunCmd(str);
             File.Delete(configPath);
             return true;
@@ -43,7 +43,7 @@ namespace Gcam_ca_Model
             }
             string projectPath = AppDomain.CurrentDomain.BaseDirectory;
             string WinRARPath = projectPath + "lib\\winrar\\WinRAR.exe";
-            string str = WinRARPath + @" x -y -ibck " + "\"" + ZipFilePath + "\"" + " " + "\"" + DstDirectory + "\"";
+            string str = "\"" + WinRARPath + "\"" + @" x -y -ibck " + "\"" + ZipFilePath + "\"" + " " + "\"" + DstDirectory + "\"";
             ProcessUtil.Cmd_RunCmd(str);
             return true;
         }
@@ -132,7 +132,7 @@ namespace Gcam_ca_Model
         /// <returns>解压缩文件路径</returns>
         public static string UnCompressRar(string rarData, string unRarPath)
         {
-            string fileName = Path.GetFileNameWithoutExtension(rarData);
+            string fileName = Path.GetFileName(rarData);
             string rarPath = Path.GetDirectoryName(rarData);
             try
             {
@@ -145,7 +145,8 @@ namespace Gcam_ca_Model
                     Directory.CreateDirectory(unRarPath);
                 }
 
-                string arguments = "x " + fileName + " " + unRarPath + " -y";
+                // 解压目标须以路径分隔符结尾, 否则被当作文件名
+                string arguments = "x \"" + fileName + "\" \"" + unRarPath.TrimEnd('\\') + Path.DirectorySeparatorChar + "\" -y";
                 Process p;
                 p = new Process { StartInfo = new ProcessStartInfo { FileName = winRarPath, Arguments = arguments, UseShellExecute = false, WindowStyle = ProcessWindowStyle.Hidden, WorkingDirectory = rarPath, CreateNoWindow = false } };
                 p.Start();

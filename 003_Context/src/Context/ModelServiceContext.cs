@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Text;
 using System.Threading;
 using System.Net;
@@ -59,7 +60,7 @@ namespace ELVATIA.Model
 	public class ModelServiceContext
 	{
 		private Thread		mThreadId;
-		private EModelContextStatus mContextStatus;
+		private volatile EModelContextStatus mContextStatus;
 		
 		private int			mPort; 
 		private string		mHost;
@@ -70,7 +71,7 @@ namespace ELVATIA.Model
 
 		private string		mSendBuf;
 		private string		mReceiveBuf;
-		private string		mReceivedString;
+		private volatile string		mReceivedString;
 
 		private string		mCurrentState;
 		private string		mCurrentEvent;
@@ -89,6 +90,7 @@ namespace ELVATIA.Model
 		{
 			mContextStatus = EModelContextStatus.EMCS_UNKOWN;
 			mDebugScriptFile = "";
+			mResponseDataBody = "";
 		}
 
 		public Guid onInitialize(string pHost, string pPort,string pInstanceID)
@@ -211,7 +213,7 @@ namespace ELVATIA.Model
 			wait(1000,EModelContextStatus.EMCS_REQUEST_END);
 			int p = mReceivedString.IndexOf('}');
 			string mes = mReceivedString.Substring(0,p+1);
-			p = mReceivedString.LastIndexOf(']');
+			p = mReceivedString.IndexOf(']', mReceivedString.IndexOf(']') + 1);
 			string dataStream = mReceivedString.Substring(p+1,mReceivedString.Length-p-1);
 			
 			Console.Write(mes);
@@ -227,6 +229,7 @@ namespace ELVATIA.Model
 			}
 			else
 			{
+				mRequestDataFlag = sflag == "NOTREADY" ? ERequestResponseDataFlag.ERDF_NOTREADY : ERequestResponseDataFlag.ERDF_ERROR;
 				mRequestDataMIME = ERequestResponseDataMIME.ERDM_UNKNOW;
 				mRequestDataBody = "";
 				Console.Write("[ERROR]\n");
@@ -234,8 +237,8 @@ namespace ELVATIA.Model
 			}
 
 
-			o = mReceivedString.LastIndexOf('[');
-			t = mReceivedString.LastIndexOf(']');
+			o = mReceivedString.IndexOf('[', t);
+			t = mReceivedString.IndexOf(']', t + 1);
 			smime = mReceivedString.Substring(o+1,t-o-1);
 			if(smime == "XML|STREAM"){
 				mRequestDataMIME = ERequestResponseDataMIME.ERDM_XML_STREAM;
@@ -591,6 +594,7 @@ namespace ELVATIA.Model
 			{
 				Process p = new Process();
 				p.StartInfo.FileName = "cmd.exe";
+				p.StartInfo.WorkingDirectory = workingPath.TrimEnd('\\');
 				p.StartInfo.UseShellExecute = false;
 				p.StartInfo.RedirectStandardInput = true;
 				p.StartInfo.RedirectStandardOutput = false;
@@ -601,6 +605,7 @@ namespace ELVATIA.Model
 				p.StandardInput.WriteLine("exit");
 				p.StandardInput.Flush();
 				p.WaitForExit();
+				p.Close();
 				return true;
 			}catch(Exception e)
 			{
@@ -640,6 +645,8 @@ namespace ELVATIA.Model
 			}
 			catch (Exception ex)
 			{
+				//连接已断: 关闭之, 接收线程随之结束, 等待回应的调用不再等待
+				closeSocket();
 				return -1;
 			}
 			return 0;
@@ -648,11 +655,21 @@ namespace ELVATIA.Model
 	private	int receiveMessage(ref string pMessage)
 		{
 			byte[] btPrepare = new byte[4096];
+			MemoryStream received = new MemoryStream();
 
 			try
 			{
-				int nrecBytes = mClientSocket.Receive(btPrepare, btPrepare.Length, SocketFlags.None);
-				pMessage = pMessage + Encoding.Default.GetString(btPrepare, 0, nrecBytes);
+				//回应没有结束标记: 其余部分在100毫秒内接着到达的, 都属于这个回应
+				do
+				{
+					int nrecBytes = mClientSocket.Receive(btPrepare, btPrepare.Length, SocketFlags.None);
+					if (nrecBytes == 0)
+					{
+						return -1;
+					}
+					received.Write(btPrepare, 0, nrecBytes);
+				} while (mClientSocket.Poll(100000, SelectMode.SelectRead) && mClientSocket.Available > 0);
+				pMessage = pMessage + Encoding.Default.GetString(received.ToArray());
 			}
 			catch (Exception ex)
 			{
@@ -669,13 +686,19 @@ namespace ELVATIA.Model
 		
 		private void wait(int seconds,EModelContextStatus pStatus)
 		{
-			while (true)
+			DateTime deadline = DateTime.UtcNow.AddSeconds(seconds);
+			while (mThreadId.IsAlive && DateTime.UtcNow < deadline)
 			{
 				if(mContextStatus == pStatus)
 				{
 					return;
 				}
 				Thread.Sleep(10);
+			}
+			if(mContextStatus != pStatus)
+			{
+				//没有回应: 之前收到的不是本次的回应
+				mReceivedString = "";
 			}
 		}
 		
@@ -699,6 +722,7 @@ namespace ELVATIA.Model
 		{
 			mResponseDataFlag = ERequestResponseDataFlag.ERDF_UNKNOW;
 			mResponseDataMIME = ERequestResponseDataMIME.ERDM_UNKNOW;
+			mResponseDataBody = "";
 		}
 
 		//子线程：
@@ -712,7 +736,7 @@ namespace ELVATIA.Model
 				if (rt >= 0)
 				{
 					context.setCurrentReceivedInfo(bufferstring);
-					int p = bufferstring.LastIndexOf('}');
+					int p = bufferstring.IndexOf('}');
 					string mes = bufferstring.Substring(0,p+1);
 					if(mes == "{Initialized}"){
 						context.setCurrentContextStatus(EModelContextStatus.EMCS_INIT_END);
@@ -759,6 +783,11 @@ namespace ELVATIA.Model
 						p1.Kill();
 					}
 					Thread.Sleep(1000);
+				}
+				else
+				{
+					//连接已断
+					return;
 				}
 			}
 		}

@@ -22,6 +22,9 @@ namespace ELVATIA.Data.Schema
         public UnitPrimtive(UnitBasic basic,string id,string dimension)
         {
             unitType = UnitType.primtive;
+            unitbasic = basic;
+            this.id = id;
+            this.dimension = new DimensionClass(DimensionEnum.basic) { ID = dimension };
         }
         public UnitBasic UnitBasic
         {

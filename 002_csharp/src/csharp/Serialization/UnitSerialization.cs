@@ -101,10 +101,12 @@ namespace ELVATIA.Data.Schema
                 if (Type =="Basic")
                     me = new UnitBasic();
                 else if (Type == "Primitive")
-                    me = new UnitPrimtive();
+                    me = new UnitPrimtive() { Expression = reader.GetAttribute("Expression") };
                 else if (Type == "Derivation")
-                    me = new UnitDerivation();
+                    me = new UnitDerivation() { Expression = reader.GetAttribute("Expression") };
                 me.ID = id;
+                //维度只存其ID; 派生计量的维度为派生维度
+                me.Dimension = new DimensionClass(me.UType == UnitType.dervation ? DimensionEnum.compound : DimensionEnum.basic) { ID = reader.GetAttribute("Dimension") };
 
             }
             //定位到Localizations

@@ -131,10 +131,11 @@ namespace ELVATIA.Model
                     }
                     mSaveName = cur_event + suffix;
                 }
-                string cmd = mExecutionPath + mExecutionName + " -w -u ";
-                cmd += cfgFile;
+                // 路径加引号, 以容空格
+                string cmd = "\"" + mExecutionPath + mExecutionName + "\" -w -u ";
+                cmd += "\"" + cfgFile + "\"";
                 cmd += " -f ";
-                cmd += mSavePath + mSaveName;
+                cmd += "\"" + mSavePath + mSaveName + "\"";
 
                 bool pRes = mModelServiceContext.startANewProcess(cmd, mSavePath);
                 mReturnFileFullName = mSavePath + mSaveName;
@@ -151,10 +152,11 @@ namespace ELVATIA.Model
                 {
                     return false;
                 }
-                string cmd1 = mZipExecutionPath + "miniunz.exe -e -o ";
-                cmd1 += zipFile;
+                string cmd1 = "\"" + mZipExecutionPath + "miniunz.exe\" -e -o ";
+                cmd1 += "\"" + zipFile + "\"";
                 cmd1 += " -d ";
-                cmd1 += mSavePath;
+                // 以'\'结尾的路径在引号前再加一个'\', 否则该引号会被读作路径的一部分
+                cmd1 += "\"" + mSavePath + "\\\"";
 
                 mModelServiceContext.onPostMessageInfo(cmd1);
                 bool pRes1 = mModelServiceContext.startANewProcess(cmd1, mSavePath);
@@ -201,7 +203,7 @@ namespace ELVATIA.Model
                         if ((mSaveName.LastIndexOf('.') == (mSaveName.Length - 1)) || (mSaveName.LastIndexOf('.') < 0))
                         {
                             int dotpos = fileName.LastIndexOf('.');
-                            string suffix = fileName.Substring(dotpos, fileName.Length - dotpos);
+                            string suffix = dotpos >= 0 ? fileName.Substring(dotpos, fileName.Length - dotpos) : "";
                             mSaveName = mSaveName + suffix;
                         }
 
@@ -228,6 +230,10 @@ namespace ELVATIA.Model
 
                         mReturnFileFullName = mSavePath + mSaveName;
                     }
+                    else
+                    {
+                        mReturnFileFullName = mSavePath + mSaveName;
+                    }
                 }
                 else
                 {
@@ -251,6 +257,11 @@ namespace ELVATIA.Model
 
                             // 执行删除和移动获取的raw文件的操作
                             FileInfo finfo = new FileInfo(filefrom);
+                            if (!string.Equals(filefrom, fileto, StringComparison.OrdinalIgnoreCase))
+                            {
+                                // 再次运行时目标文件已存在
+                                File.Delete(fileto);
+                            }
                             finfo.MoveTo(fileto);
                             if (File.Exists(fileto) == false)
                             {
@@ -348,10 +359,10 @@ namespace ELVATIA.Model
                     return false;
                 }
 
-                string cmd = mExecutionPath + mExecutionName + " -r -f ";
-                cmd += fFullName;
+                string cmd = "\"" + mExecutionPath + mExecutionName + "\" -r -f ";
+                cmd += "\"" + fFullName + "\"";
                 cmd += " -u ";
-                cmd += mSavePath + mSaveName;
+                cmd += "\"" + mSavePath + mSaveName + "\"";
 
                 bool pRes = mModelServiceContext.startANewProcess(cmd, mSavePath);
                 if (pRes == true)
@@ -414,19 +425,19 @@ namespace ELVATIA.Model
                 {
                     // 第一次使用"覆盖"压缩方式
                     // 压缩数据
-                    string cmd1 = mZipExecutionPath + "minizip.exe -o -5 -j ";
-                    cmd1 += mSavePath + mSaveName;
-                    cmd1 += " " + cfgFile;
+                    string cmd1 = "\"" + mZipExecutionPath + "minizip.exe\" -o -5 -j ";
+                    cmd1 += "\"" + mSavePath + mSaveName + "\"";
+                    cmd1 += " \"" + cfgFile + "\"";
                     pRes = mModelServiceContext.startANewProcess(cmd1, mSavePath);
 
                     // 其它的使用"添加"压缩方式
                     for (int i = 0; i < rawFileCount; ++i)
                     {
-                        string cmd = mZipExecutionPath + "minizip.exe -a -5 -j ";
-                        cmd += mSavePath + mSaveName;
+                        string cmd = "\"" + mZipExecutionPath + "minizip.exe\" -a -5 -j ";
+                        cmd += "\"" + mSavePath + mSaveName + "\"";
                         if (File.Exists(rawFiles[i]))
                         {
-                            cmd += " " + rawFiles[i];
+                            cmd += " \"" + rawFiles[i] + "\"";
                             pRes = mModelServiceContext.startANewProcess(cmd, mSavePath);
                             if (pRes == false)
                             {
@@ -440,16 +451,16 @@ namespace ELVATIA.Model
                 }
                 else
                 {
-                    string cmd = mZipExecutionPath + "minizip.exe -o -5 -j ";
-                    cmd += mSavePath + mSaveName;
+                    string cmd = "\"" + mZipExecutionPath + "minizip.exe\" -o -5 -j ";
+                    cmd += "\"" + mSavePath + mSaveName + "\"";
                     for (int i = 0; i < rawFileCount; ++i)
                     {
                         if (File.Exists(rawFiles[i]))
                         {
-                            cmd += " " + rawFiles[i];
+                            cmd += " \"" + rawFiles[i] + "\"";
                         }
                     }
-                    cmd += " " + cfgFile;
+                    cmd += " \"" + cfgFile + "\"";
                     pRes = mModelServiceContext.startANewProcess(cmd, mSavePath);
                 }
 
@@ -508,7 +519,8 @@ namespace ELVATIA.Model
         /// <returns>真实保存的文件名(全路径)</returns>
         public string getRealResultSaveName()
         {
-            if (File.Exists(mReturnFileFullName) == false)
+            // 多个原始文件以';'相连
+            if (File.Exists(mReturnFileFullName) == false && mReturnFileFullName.Split(';').Any(f => !File.Exists(f)))
             {
                 mReturnFileFullName = "";
             }

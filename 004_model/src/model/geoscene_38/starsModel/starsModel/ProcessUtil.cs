@@ -1,5 +1,7 @@
 using System.Diagnostics;
+using System.IO;
 using System.Text;
+using System.Threading.Tasks;
 
 namespace start_step
 {
@@ -14,9 +16,11 @@ namespace start_step
                          string[] results = new string[2];
                         //创建进程并启动CMD命令的执行
                         Process p = CreateCmdProcess(ProcessPath, args);//ProcessPath==cmd
-                        //获得进程的 标准输出  和 标准错误
+                        //进程无输入可读; 同时获得进程的 标准输出  和 标准错误, 以免一方管道写满
+                          p.StandardInput.Close();
+                          Task<string> error = p.StandardError.ReadToEndAsync();
                           results[0] = p.StandardOutput.ReadToEnd();
-                          results[1] = p.StandardError.ReadToEnd();
+                          results[1] = error.Result;
                           p.Close();
                           return results;
                      }
@@ -63,6 +67,9 @@ namespace start_step
                            p.StartInfo.CreateNoWindow = true;
                         p.StartInfo.Arguments = "/c " + cmd;
                         p.Start();
+                        Task<string> error = p.StandardError.ReadToEndAsync();
+                        p.StandardOutput.ReadToEnd();
+                        error.Wait();
                         p.WaitForExit();
                         p.Close();
                      }
@@ -102,8 +109,16 @@ namespace start_step
             p.StandardInput.AutoFlush = true;
             while (!p.HasExited)
             {
-                p.StandardInput.WriteLine();
+                try
+                {
+                    p.StandardInput.WriteLine();
+                }
+                catch (IOException)
+                {
+                    // 进程已在检查与写入之间退出
+                }
                 p.StandardInput.AutoFlush = true;
+                p.WaitForExit(100);
             }
 
             p.WaitForExit();
@@ -154,13 +169,16 @@ namespace start_step
             }
             else
             {
+                p.StandardInput.WriteLine("exit");
+                p.Close();
                 return;
             }
            
             p.StandardInput.AutoFlush = true;
             p.StandardInput.WriteLine("exit");
+            Task<string> error = p.StandardError.ReadToEndAsync();
             p.StandardOutput.ReadToEnd();
-            p.StandardError.ReadToEnd();
+            error.Wait();
             p.WaitForExit();
             p.Close();
         }
