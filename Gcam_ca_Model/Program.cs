@@ -85,8 +85,8 @@ namespace Gcam_ca_Model
             string pythonRun = "\"" + pythonPath + "\" \"" + pythonScript2 + "\" \"" + sampledata + "\\\" \"" + output + "\\\"";
             ProcessUtil.executeCmd(pythonRun);
 
-            string ResponseDataltrain_model = "train_model";
-            pContext.onFireEvent(trainANNState, ResponseDataltrain_model);
+            string ResponseDatatrain_model = "train_model";
+            pContext.onFireEvent(trainANNState, ResponseDatatrain_model);
             pContext.setResponseDataFlag(ERequestResponseDataFlag.ERDF_OK);
             pContext.setResponseDataMIME(ERequestResponseDataMIME.ERDM_XML_FILE);
 
@@ -95,7 +95,7 @@ namespace Gcam_ca_Model
             System.IO.File.Copy(responseBodyPath, outPath);
 
             pContext.setResponseDataBody(outPath);
-            pContext.onResponseData(trainANNState, ResponseDataltrain_model);
+            pContext.onResponseData(trainANNState, ResponseDatatrain_model);
             pContext.onLeaveState(trainANNState);
 
 
@@ -145,7 +145,7 @@ namespace Gcam_ca_Model
             pContext.setResponseDataMIME(ERequestResponseDataMIME.ERDM_XML_FILE);
             System.Threading.Thread.Sleep(500);
             ZipUtil.CompressRar(output + @"\tif", output, "tif.zip");
-            string responseBodyPath3 = System.IO.Path.GetFullPath((name + @"\GCAM-CA-model\output\tif.zip").ToString());
+            string responseBodyPath3 = System.IO.Path.GetFullPath(name + @"\GCAM-CA-model\output\tif.zip");
             string outPath3 = pContext.getCurrentDataDirectory() + @"\tif.zip";
             System.IO.File.Copy(responseBodyPath3, outPath3);
             pContext.setResponseDataBody(outPath3);
@@ -164,19 +164,19 @@ namespace Gcam_ca_Model
                 System.IO.Directory.CreateDirectory(toDir);
             }
             string[] files = System.IO.Directory.GetFiles(fromDir);
-            foreach (string formFileName in files)
+            foreach (string fromFileName in files)
             {
-                string fileName = System.IO.Path.GetFileName(formFileName);
+                string fileName = System.IO.Path.GetFileName(fromFileName);
                 string toFileName = System.IO.Path.Combine(toDir, fileName);
-                System.IO.File.Copy(formFileName, toFileName, true);
+                System.IO.File.Copy(fromFileName, toFileName, true);
             }
 
             string[] fromDirs = System.IO.Directory.GetDirectories(fromDir);
-            foreach (string formDirName in fromDirs)
+            foreach (string fromDirName in fromDirs)
             {
-                string dirName = System.IO.Path.GetFileName(formDirName);
+                string dirName = System.IO.Path.GetFileName(fromDirName);
                 string toDirName = System.IO.Path.Combine(toDir, dirName);
-                program.CopyDir(formDirName, toDirName);
+                program.CopyDir(fromDirName, toDirName);
             }
         }
         static void Main(string[] args)

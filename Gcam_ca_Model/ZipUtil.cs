@@ -23,7 +23,7 @@ namespace Gcam_ca_Model
             string parentPath = Directory.GetParent(MainFilePath).FullName;
             string[] morefiles = Directory.GetFiles(parentPath, fileName + ".*");
 
-            string configPath = @parentPath + @"\configure.udxcfg";
+            string configPath = parentPath + @"\configure.udxcfg";
             string str = "\"" + WinRARPath + "\"" + @" a -ep1 -m3 -r -afzip -ibck " + "\"" + ZipFilePath + "\"" + " " + "\"" + MainFilePath + "\"";
             ProcessUtil.Cmd_RunCmd(str);
             File.Delete(configPath);
@@ -81,10 +81,10 @@ namespace Gcam_ca_Model
         /// <summary>
         /// 压缩文件
         /// </summary>
-        /// <param name="foderPath">文件夹路径</param>
+        /// <param name="folderPath">文件夹路径</param>
         /// <param name="rarPath"></param>
         /// <param name="rarName"></param>
-        public static void CompressRar(string foderPath, string rarPath, string rarName)
+        public static void CompressRar(string folderPath, string rarPath, string rarName)
         {
             try
             {
@@ -97,7 +97,7 @@ namespace Gcam_ca_Model
                     Directory.CreateDirectory(rarPath);
                 }
 
-                string arguments = string.Format("a -afzip -m0 -ep1 -r \"{0}\" \"{1}\"", rarName, foderPath);
+                string arguments = string.Format("a -afzip -m0 -ep1 -r \"{0}\" \"{1}\"", rarName, folderPath);
                 Process p;
                 p = new Process
                 {
