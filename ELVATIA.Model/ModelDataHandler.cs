@@ -72,8 +72,7 @@ namespace ELVATIA.Model
         /// <param name="pSavePath">工作路径</param>
         public void configureWorkingDirectory(string pSavePath)
         {
-            string tempSavePath = pSavePath;
-            if (tempSavePath == "")
+            if (pSavePath == "")
             {
                 mSavePath = mModelServiceContext.getModelInstanceDirectory();
                 if (mSavePath.LastIndexOf('\\') != (mSavePath.Length - 1))

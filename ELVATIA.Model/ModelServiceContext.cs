@@ -141,7 +141,6 @@ namespace ELVATIA.Model
 
 			wait(1000,EModelContextStatus.EMCS_INIT_END);
 			int p = mReceivedString.IndexOf('}');
-			string mes = mReceivedString.Substring(0,p+1);
 
 			//从初始化回应中获得容器给定的配置信息
 			string prarInfo = mReceivedString.Substring(p+1,mReceivedString.Length-p-1); //第一个}内容必为{},减去
@@ -171,7 +170,6 @@ namespace ELVATIA.Model
 			wait(1000,EModelContextStatus.EMCS_STATE_ENTER_END);
 			int p = mReceivedString.IndexOf('}');
 			string mes = mReceivedString.Substring(0,p+1);
-			string prarInfo = mReceivedString.Substring(p+1,mReceivedString.Length-p-1); ;
 			mes += "\n";
 			Console.Write(mes);
 
@@ -191,7 +189,6 @@ namespace ELVATIA.Model
 			wait(1000,EModelContextStatus.EMCS_EVENT_END);
 			int p = mReceivedString.IndexOf('}');
 			string mes = mReceivedString.Substring(0,p+1);
-			string prarInfo = mReceivedString.Substring(p+1,mReceivedString.Length-p-1); ;
 			mes += "\n";
 			Console.Write(mes);
 
@@ -327,7 +324,6 @@ namespace ELVATIA.Model
 				wait(1000,EModelContextStatus.EMCS_RESPONSE_END);
 				int p = mReceivedString.IndexOf('}');
 				string mes = mReceivedString.Substring(0,p+1);
-				string prarInfo = mReceivedString.Substring(p+1,mReceivedString.Length-p-1); ;
 				mes += "\n";
 				Console.Write(mes);
 			
@@ -349,7 +345,6 @@ namespace ELVATIA.Model
 				wait(1000,EModelContextStatus.EMCS_RESPONSE_END);
 				int p = mReceivedString.IndexOf('}');
 				string mes = mReceivedString.Substring(0,p+1);
-				string prarInfo = mReceivedString.Substring(p+1,mReceivedString.Length-p-1); ;
 				mes += "\n";
 				Console.Write(mes);
 			}
@@ -374,7 +369,6 @@ namespace ELVATIA.Model
 			wait(1000,EModelContextStatus.EMCS_POST_END);
 			int p = mReceivedString.IndexOf('}');
 			string mes = mReceivedString.Substring(0,p+1);
-			string prarInfo = mReceivedString.Substring(p+1,mReceivedString.Length-p-1);
 			mes += "\n";
 			Console.Write(mes);
 			
@@ -395,7 +389,6 @@ namespace ELVATIA.Model
 			wait(1000,EModelContextStatus.EMCS_POST_END);
 			int p = mReceivedString.IndexOf('}');
 			string mes = mReceivedString.Substring(0,p+1);
-			string prarInfo =mReceivedString.Substring(p+1,mReceivedString.Length-p-1);
 			mes += "\n";
 			Console.Write(mes);
 			
@@ -415,7 +408,6 @@ namespace ELVATIA.Model
 			wait(1000,EModelContextStatus.EMCS_POST_END);
 			int p = mReceivedString.IndexOf('}');
 			string mes = mReceivedString.Substring(0,p+1);
-			string prarInfo =mReceivedString.Substring(p+1,mReceivedString.Length-p-1);
 			mes += "\n";
 			Console.Write(mes);
 			return 0;
@@ -434,7 +426,6 @@ namespace ELVATIA.Model
 			wait(1000,EModelContextStatus.EMCS_STATE_LEAVE_END);
 			int p = mReceivedString.IndexOf('}');
 			string mes = mReceivedString.Substring(0,p+1);
-			string prarInfo = mReceivedString.Substring(p+1,mReceivedString.Length-p-1); ;
 			mes += "\n";
 			Console.Write(mes);
 
@@ -453,7 +444,6 @@ namespace ELVATIA.Model
 			wait(1000,EModelContextStatus.EMCS_FINALIZE_END);
 			int p = mReceivedString.IndexOf('}');
 			string mes = mReceivedString.Substring(0,p+1);
-			string prarInfo = mReceivedString.Substring(p+1,mReceivedString.Length-p-1); ;
 			mes += "\n";
 			Console.Write(mes);
 
