@@ -84,9 +84,9 @@ namespace ELVATIA.Data.Schema
 						foreach (XmlElement it in pTemp.ChildNodes)
 						{
 							String nodeId = it.GetAttribute("nodeId");
-							String conceptId = it.GetAttribute("spatialRefId");
+							String spatialRefId = it.GetAttribute("spatialRefId");
 							UdxNodeSchema pNode = getNodeWithId(nodeId);
-							if (pNode != null) pNode.getDescription().modifySpatialReferenceTag(conceptId);
+							if (pNode != null) pNode.getDescription().modifySpatialReferenceTag(spatialRefId);
 						}
 						continue;
 					}
@@ -96,9 +96,9 @@ namespace ELVATIA.Data.Schema
 						foreach (XmlElement it in pTemp.ChildNodes)
 						{
 							String nodeId = it.GetAttribute("nodeId");
-							String conceptId = it.GetAttribute("unitId");
+							String unitId = it.GetAttribute("unitId");
 							UdxNodeSchema pNode = getNodeWithId(nodeId);
-							if (pNode != null) pNode.getDescription().modifyUnitTag(conceptId);
+							if (pNode != null) pNode.getDescription().modifyUnitTag(unitId);
 						}
 						continue;
 					}
@@ -108,9 +108,9 @@ namespace ELVATIA.Data.Schema
 						foreach (XmlElement it in pTemp.ChildNodes)
 						{
 							String nodeId = it.GetAttribute("nodeId");
-							String conceptId = it.GetAttribute("dataTemplateId");
+							String dataTemplateId = it.GetAttribute("dataTemplateId");
 							UdxNodeSchema pNode = getNodeWithId(nodeId);
-							if (pNode != null) pNode.getDescription().modifyDataTemplateTag(conceptId);
+							if (pNode != null) pNode.getDescription().modifyDataTemplateTag(dataTemplateId);
 						}
 						continue;
 					}
@@ -186,9 +186,9 @@ namespace ELVATIA.Data.Schema
 						foreach (XmlElement it in pTemp.ChildNodes)
 						{
 							String nodeId = it.GetAttribute("nodeId");
-							String conceptId = it.GetAttribute("spatialRefId");
+							String spatialRefId = it.GetAttribute("spatialRefId");
 							UdxNodeSchema pNode = getNodeWithId(nodeId);
-							if (pNode != null) pNode.getDescription().modifySpatialReferenceTag(conceptId);
+							if (pNode != null) pNode.getDescription().modifySpatialReferenceTag(spatialRefId);
 						}
 						continue;
 					}
@@ -198,9 +198,9 @@ namespace ELVATIA.Data.Schema
 						foreach (XmlElement it in pTemp.ChildNodes)
 						{
 							String nodeId = it.GetAttribute("nodeId");
-							String conceptId = it.GetAttribute("unitId");
+							String unitId = it.GetAttribute("unitId");
 							UdxNodeSchema pNode = getNodeWithId(nodeId);
-							if (pNode != null) pNode.getDescription().modifyUnitTag(conceptId);
+							if (pNode != null) pNode.getDescription().modifyUnitTag(unitId);
 						}
 						continue;
 					}
@@ -210,9 +210,9 @@ namespace ELVATIA.Data.Schema
 						foreach (XmlElement it in pTemp.ChildNodes)
 						{
 							String nodeId = it.GetAttribute("nodeId");
-							String conceptId = it.GetAttribute("dataTemplateId");
+							String dataTemplateId = it.GetAttribute("dataTemplateId");
 							UdxNodeSchema pNode = getNodeWithId(nodeId);
-							if (pNode != null) pNode.getDescription().modifyDataTemplateTag(conceptId);
+							if (pNode != null) pNode.getDescription().modifyDataTemplateTag(dataTemplateId);
 						}
 						continue;
 					}
@@ -285,9 +285,9 @@ namespace ELVATIA.Data.Schema
 						foreach (XmlElement it in pTemp.ChildNodes)
 						{
 							String nodeId = it.GetAttribute("nodeId");
-							String conceptId = it.GetAttribute("spatialRefId");
+							String spatialRefId = it.GetAttribute("spatialRefId");
 							UdxNodeSchema pNode = getNodeWithId(nodeId);
-							if (pNode != null) pNode.getDescription().modifySpatialReferenceTag(conceptId);
+							if (pNode != null) pNode.getDescription().modifySpatialReferenceTag(spatialRefId);
 						}
 						continue;
 					}
@@ -297,9 +297,9 @@ namespace ELVATIA.Data.Schema
 						foreach (XmlElement it in pTemp.ChildNodes)
 						{
 							String nodeId = it.GetAttribute("nodeId");
-							String conceptId = it.GetAttribute("unitId");
+							String unitId = it.GetAttribute("unitId");
 							UdxNodeSchema pNode = getNodeWithId(nodeId);
-							if (pNode != null) pNode.getDescription().modifyUnitTag(conceptId);
+							if (pNode != null) pNode.getDescription().modifyUnitTag(unitId);
 						}
 						continue;
 					}
@@ -309,9 +309,9 @@ namespace ELVATIA.Data.Schema
 						foreach (XmlElement it in pTemp.ChildNodes)
 						{
 							String nodeId = it.GetAttribute("nodeId");
-							String conceptId = it.GetAttribute("dataTemplateId");
+							String dataTemplateId = it.GetAttribute("dataTemplateId");
 							UdxNodeSchema pNode = getNodeWithId(nodeId);
-							if (pNode != null) pNode.getDescription().modifyDataTemplateTag(conceptId);
+							if (pNode != null) pNode.getDescription().modifyDataTemplateTag(dataTemplateId);
 						}
 						continue;
 					}
@@ -391,13 +391,13 @@ namespace ELVATIA.Data.Schema
 		{
 			ESchemaNodeType thisNodeType = pNode.getDescription().getKernelType();
 			String nodeName = pNode.getName();
-			String nodeTypyStr = UdxNodeDescription.SchemaNodeType2String(thisNodeType);
+			String nodeTypeStr = UdxNodeDescription.SchemaNodeType2String(thisNodeType);
 			String nodeDescription = pNode.getDescription().getNodeDescription();
 			XmlDocument pDoc = element.OwnerDocument;
 			XmlElement pTemEle = pDoc.CreateElement("UdxNode");
 			element.AppendChild(pTemEle);
 			pTemEle.SetAttribute("name", nodeName);
-			pTemEle.SetAttribute("type", nodeTypyStr);
+			pTemEle.SetAttribute("type", nodeTypeStr);
 			pTemEle.SetAttribute("description", nodeDescription);
 			XmlElement pSemanticE = (XmlElement)rootElement.ChildNodes[1];
 			XmlElement pC = null;

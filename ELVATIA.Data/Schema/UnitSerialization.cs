@@ -13,8 +13,6 @@ namespace ELVATIA.Data.Schema
         /// <returns></returns>
         public static string Serialization(UnitAbstract unit)
         {
-            string outStr = "";
-
             StringBuilder sb = new StringBuilder();
 
             XmlWriterSettings settings = new XmlWriterSettings();
@@ -71,8 +69,7 @@ namespace ELVATIA.Data.Schema
             w.WriteEndDocument();
             w.Flush();
 
-            outStr = sb.ToString();
-            return outStr;
+            return sb.ToString();
         }
         /// <summary>
         /// 计量单位实例的反序列化函数
