@@ -1,5 +1,5 @@
 using System;
-//我们要引入NGIS.Model的命名空间，以使用ModelServiceContext类
+//我们要引入ELVATIA.Model的命名空间，以使用ModelServiceContext类
 using ELVATIA.Model;
 using System.IO;
 using start_step;
